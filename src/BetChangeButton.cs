@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class BetChangeButton : MonoBehaviour
+{
+
+    public int BetChangeAmount;
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}

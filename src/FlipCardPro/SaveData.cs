@@ -1,0 +1,13 @@
+namespace FlipCardPro
+{
+    public class SaveData
+    {
+        public int TotalCredits { get; set; }
+
+        public SaveData()
+        {
+
+        }
+
+    }
+}
