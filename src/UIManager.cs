@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Collections;
@@ -346,16 +345,11 @@ public class UIManager : MonoBehaviour
         SaveData save = new SaveData();
         save.TotalCredits = UserTotalCredits;
 
-        StreamWriter writer = new StreamWriter(SAVE_PATH);
-        try
+        using (StreamWriter writer = new StreamWriter(SAVE_PATH))
         {
             XmlSerializer serializer = new XmlSerializer(typeof(SaveData));
             serializer.Serialize(writer, save);
             writer.Flush();
-        }
-        finally
-        {
-            if (writer != null) ((IDisposable)writer).Dispose();
         }
     }
 
